@@ -46,10 +46,8 @@ namespace RaptoolFormatConversion
 
                         byte[] Key = UE.GetBytes(Pwd);
 
-                        string outputFile = toFilePath;
-
                         FileStream fsCrypt = new
-                                   FileStream(outputFile, FileMode.Create);
+                                   FileStream(toFilePath, FileMode.Create);
 
 
                         RijndaelManaged RMCrypto = new
@@ -94,10 +92,8 @@ namespace RaptoolFormatConversion
                             RMCrypto.CreateDecryptor(Key, Key),
                                            CryptoStreamMode.Read);
 
-                        string finalFilePath = toFilePath;
-
                         FileStream fsOut = new
-                                FileStream(finalFilePath, FileMode.Create);
+                                FileStream(toFilePath, FileMode.Create);
 
                         int data;
                         while ((data = cs.ReadByte()) != -1)
