@@ -37,9 +37,9 @@ namespace RaptoolFormatConversion
                     }
 
 
-                    string fileExtion = Path.GetExtension(srcFilePath).ToLower();
+                    string fileExtension = Path.GetExtension(srcFilePath).ToLower();
 
-                    if (fileExtion.Equals(".rapxxx"))
+                    if (fileExtension.Equals(".rapxxx"))
                     {
                         //real Unicode
                         UnicodeEncoding UE = new UnicodeEncoding();
@@ -74,7 +74,7 @@ namespace RaptoolFormatConversion
                         Console.WriteLine("Done converting from rapxxx to rap");
 
                     }
-                    else if (fileExtion.Equals(".rap"))
+                    else if (fileExtension.Equals(".rap"))
                     {
                         //real Unicode
                         UnicodeEncoding UE = new UnicodeEncoding();
